@@ -61,6 +61,15 @@ namespace ImageGrabberApi.Tests
         }
 
         [Fact]
+        public void GetImageByMarkGivesTheImageNamedAfterTheMark()
+        {
+            var image = ImageGrabber.GetImageByMark(PhotoPage, "primary_photo");
+
+            Assert.Equal("30770_990x742-cb1293718393.jpg", image.Tag);
+            Assert.Equal(990, image.Width);
+        }
+
+        [Fact]
         public void DownloadImageGivesNullWhenTheImageCannotBeHad()
         {
             Assert.Null(ImageGrabber.DownloadImage(ImageFolder + "30773_1600x1200-wallpaper-cb1293718393.jpg"));

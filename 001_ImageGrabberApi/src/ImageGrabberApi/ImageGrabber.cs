@@ -198,7 +198,7 @@ namespace ImageGrabberAPI
 
 
 
-                    imgPath = dwnString.Substring(srcIndex + 5, formatIndex + format.Length - (srcIndex - 5));
+                    imgPath = dwnString.Substring(srcIndex + 5, formatIndex + format.Length - (srcIndex + 4));
 
 
 
