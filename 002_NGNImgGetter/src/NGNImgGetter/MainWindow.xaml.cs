@@ -47,6 +47,7 @@ namespace NGNImgGetter
                     {
                         string filename = savePath + "\\" + images[i].Tag;
                         images[i].Save(filename);
+                        a.Result = filename;
                         ((BackgroundWorker)s).ReportProgress((i * 100) / images.Count);
 
                         Properties.Settings.Default.LatestSavePath = savePath;
