@@ -1,6 +1,6 @@
 // NatGeoStub: a plain stand-in for the National Geographic site (photography.nationalgeographic.com and
-// images.nationalgeographic.com), reached as an HTTP proxy. It is not the real site: it holds the photos
-// numbered up to <latest> and builds every page and image on request.
+// images.nationalgeographic.com), reached as an HTTP proxy. It is not the real site: it holds the photos numbered 1
+// to <latest> and builds every page and image on request.
 // Usage: NatGeoStub.exe <port> <latest>
 using System;
 using System.Drawing;
@@ -36,7 +36,7 @@ namespace NatGeoStub
         {
             string path = context.Request.Url.AbsolutePath;
             Match photo = Regex.Match(path, @"^/photography/photo-of-the-day/(\d{1,9})-[\w-]+/$");
-            Match image = Regex.Match(path, @"^/wpf/media-live/photos/000/307/custom/(\d{1,9})_([1-9]\d{0,3})x([1-9]\d{0,3})[\w-]*\.jpg$");
+            Match image = Regex.Match(path, @"^/wpf/media-live/photos/000/307/custom/([1-9]\d{0,8})_([1-9]\d{0,3})x([1-9]\d{0,3})[\w-]*\.jpg$", RegexOptions.IgnoreCase);
             byte[] body = null;
 
             if (path == "/photography/photo-of-the-day")

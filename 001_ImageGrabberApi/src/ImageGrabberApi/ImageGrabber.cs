@@ -86,11 +86,11 @@ namespace ImageGrabberAPI
 
                         string path = imgPaths[i];
 
-                        if (path.ToLower().Contains(string.Format(".{0}", format)))
+                        if (path.IndexOf("http://") >= 0 && path.ToLower().IndexOf(string.Format(".{0}", format)) > path.IndexOf("http://"))
 
                         {
 
-                            imgPath = path.Substring(path.IndexOf("http://"), path.IndexOf(string.Format(".{0}", format)) - path.IndexOf("http://") + 4);
+                            imgPath = path.Substring(path.IndexOf("http://"), path.ToLower().IndexOf(string.Format(".{0}", format)) - path.IndexOf("http://") + 4);
 
 
 
@@ -100,7 +100,7 @@ namespace ImageGrabberAPI
 
                             //dont take broken images
 
-                            if ((ImageToFind.Size.Width > width && ImageToFind.Height > height))
+                            if (ImageToFind != null && (ImageToFind.Size.Width > width && ImageToFind.Height > height))
 
                             {
 
@@ -194,7 +194,7 @@ namespace ImageGrabberAPI
 
                     int srcIndex = dwnString.IndexOf("src=", markIndex);
 
-                    int formatIndex = dwnString.IndexOf("." + format, markIndex);
+                    int formatIndex = dwnString.ToLower().IndexOf("." + format, markIndex);
 
 
 
@@ -204,7 +204,9 @@ namespace ImageGrabberAPI
 
                     ImageToFind = DownloadImage(imgPath);
 
-                    ImageToFind.Tag = GetTag(format, imgPath);
+                    if (ImageToFind != null)
+
+                        ImageToFind.Tag = GetTag(format, imgPath);
 
                 }
 
@@ -254,7 +256,7 @@ namespace ImageGrabberAPI
 
 
 
-                for (int j = 1; j < urls.Count; j++)
+                for (int j = 1; urls != null && j < urls.Count; j++)
 
                 {
 
@@ -290,7 +292,7 @@ namespace ImageGrabberAPI
 
                             {
 
-                                imgPath = r.Substring(r.IndexOf("http://"), r.IndexOf(string.Format(".{0}", format)) - r.IndexOf("http://") + 4);
+                                imgPath = r.Substring(r.IndexOf("http://"), r.ToLower().IndexOf(string.Format(".{0}", format)) - r.IndexOf("http://") + 4);
 
                                 ImageToFind = DownloadImage(imgPath);
 
@@ -362,7 +364,7 @@ namespace ImageGrabberAPI
 
             return path.Substring(path.LastIndexOf("/") + 1,
 
-        path.IndexOf("." + format) + format.Length
+        path.ToLower().IndexOf("." + format) + format.Length
 
         - path.LastIndexOf("/"));
 

@@ -64,6 +64,10 @@ namespace ImageGrabberAPI
 
                         Image downloadedImage = ImageGrabber.DownloadImage(path);
 
+                        if (downloadedImage == null)
+
+                            break;
+
 
 
 

@@ -57,7 +57,12 @@ namespace NGNImgGetter
 
             bw.RunWorkerCompleted += (s, a) =>
                 {
-                    if (a.Cancelled)
+                    if (a.Error != null)
+                    {
+                        ShowErrorResult(a.Error.Message);
+                        pbLoad.Value = 0;
+                    }
+                    else if (a.Cancelled)
                     {
                         ShowErrorResult(a.Result.ToString());
                         pbLoad.Value = 0;
@@ -72,8 +77,8 @@ namespace NGNImgGetter
 
         private void btnSaveImageOfTheDay_Click(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrWhiteSpace(savePath) && savePath.Contains(":") && !bw.IsBusy)
-                bw.RunWorkerAsync(int.Parse(txtCount.Text));
+            if (!string.IsNullOrWhiteSpace(savePath) && savePath.Contains(":") && !bw.IsBusy && int.TryParse(txtCount.Text, out int count))
+                bw.RunWorkerAsync(count);
         }
 
         private void ShowErrorResult(string detailedError)
