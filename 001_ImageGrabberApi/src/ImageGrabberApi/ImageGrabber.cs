@@ -86,11 +86,15 @@ namespace ImageGrabberAPI
 
                         string path = imgPaths[i];
 
-                        if (path.IndexOf("http://") >= 0 && path.ToLower().IndexOf(string.Format(".{0}", format)) > path.IndexOf("http://"))
+                        int httpIndex = path.IndexOf("http://");
+
+                        int formatIndex = path.ToLower().IndexOf(string.Format(".{0}", format));
+
+                        if (httpIndex >= 0 && formatIndex > httpIndex)
 
                         {
 
-                            imgPath = path.Substring(path.IndexOf("http://"), path.ToLower().IndexOf(string.Format(".{0}", format)) - path.IndexOf("http://") + 4);
+                            imgPath = path.Substring(httpIndex, formatIndex - httpIndex + 4);
 
 
 
