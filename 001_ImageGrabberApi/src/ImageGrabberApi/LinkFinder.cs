@@ -17,11 +17,11 @@ namespace ImageGrabberAPI
 
     {
 
-        public static List<Uri> FindUris(string message, string groupName)
+        public static List<Uri> FindUris(string html, string groupName)
 
         {
 
-            string matchMailSubjectPattern = @"<a[\s]+[^>]*?href[\s]?=[\s\""']+"
+            string linkPattern = @"<a[\s]+[^>]*?href[\s]?=[\s\""']+"
 
            + "(?<href>.*?)[\\\"\\']+.*?>"
 
@@ -29,17 +29,17 @@ namespace ImageGrabberAPI
 
 
 
-            // Match the matchMailSubjectPattern
+            // Match the linkPattern
 
-            MatchCollection mailSubjectMatches =
+            MatchCollection linkMatches =
 
-                     Regex.Matches(message, matchMailSubjectPattern,
+                     Regex.Matches(html, linkPattern,
 
                      RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.IgnorePatternWhitespace);
 
 
 
-            if (mailSubjectMatches.Count > 0)
+            if (linkMatches.Count > 0)
 
             {
 
@@ -47,7 +47,7 @@ namespace ImageGrabberAPI
 
 
 
-                foreach (Match match in mailSubjectMatches)
+                foreach (Match match in linkMatches)
 
                 {
 
