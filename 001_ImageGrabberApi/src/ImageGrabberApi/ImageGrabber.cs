@@ -160,7 +160,7 @@ namespace ImageGrabberAPI
 
             ImageToFind = GetImage(url, format, width, height, true).FirstOrDefault();
 
-            return ImageToFind == null ? null : ImageToFind;
+            return ImageToFind;
 
         }
 
@@ -328,9 +328,7 @@ namespace ImageGrabberAPI
 
                                 {
 
-                                    var newUrl = r;
-
-                                    ImageToFind = GetImageByTagDeep(newUrl, tags, mark,markIfNoHttpFound, format, deepLevel-1, currentLevel+1);
+                                    ImageToFind = GetImageByTagDeep(r, tags, mark,markIfNoHttpFound, format, deepLevel-1, currentLevel+1);
 
                                 }
 
@@ -427,8 +425,6 @@ namespace ImageGrabberAPI
 
 
                 // Cleanup
-
-                _WebResponse.Close();
 
                 _WebResponse.Close();
 
