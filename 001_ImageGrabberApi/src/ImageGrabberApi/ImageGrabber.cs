@@ -264,13 +264,13 @@ namespace ImageGrabberAPI
 
                 {
 
-                    var r = urls[j].ToString();
+                    var link = urls[j].ToString();
 
 
 
-                    if (!r.Contains("http://"))
+                    if (!link.Contains("http://"))
 
-                        r= r.Insert(0, markIfNoHttpFound);
+                        link= link.Insert(0, markIfNoHttpFound);
 
 
 
@@ -284,7 +284,7 @@ namespace ImageGrabberAPI
 
                         {
 
-                            if (r.Length < 70)
+                            if (link.Length < 70)
 
                             {
 
@@ -292,11 +292,11 @@ namespace ImageGrabberAPI
 
                             }
 
-                            else if (r.ToLower().Contains(string.Format(".{0}", format)))
+                            else if (link.ToLower().Contains(string.Format(".{0}", format)))
 
                             {
 
-                                imgPath = r.Substring(r.IndexOf("http://"), r.ToLower().IndexOf(string.Format(".{0}", format)) - r.IndexOf("http://") + 4);
+                                imgPath = link.Substring(link.IndexOf("http://"), link.ToLower().IndexOf(string.Format(".{0}", format)) - link.IndexOf("http://") + 4);
 
                                 ImageToFind = DownloadImage(imgPath);
 
@@ -320,7 +320,7 @@ namespace ImageGrabberAPI
 
                             }
 
-                            else if (r.Contains(mark))
+                            else if (link.Contains(mark))
 
                             {
 
@@ -328,7 +328,7 @@ namespace ImageGrabberAPI
 
                                 {
 
-                                    ImageToFind = GetImageByTagDeep(r, tags, mark,markIfNoHttpFound, format, deepLevel-1, currentLevel+1);
+                                    ImageToFind = GetImageByTagDeep(link, tags, mark,markIfNoHttpFound, format, deepLevel-1, currentLevel+1);
 
                                 }
 
