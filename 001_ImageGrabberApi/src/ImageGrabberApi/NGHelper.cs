@@ -28,13 +28,13 @@ namespace ImageGrabberAPI
 
 
 
-            Image fImage = ImageGrabber.GetImageByTagDeep("http://photography.nationalgeographic.com/photography/photo-of-the-day", null,
+            Image photoOfTheDay = ImageGrabber.GetImageByTagDeep("http://photography.nationalgeographic.com/photography/photo-of-the-day", null,
 
                 "photo-of-the-day", "http://photography.nationalgeographic.com", "jpg", 1, 0);
 
 
 
-            if (fImage != null && fImage.Tag != null)
+            if (photoOfTheDay != null && photoOfTheDay.Tag != null)
 
             {
 
@@ -42,11 +42,7 @@ namespace ImageGrabberAPI
 
 
 
-                int number = 0;
-
-
-
-                number = int.Parse(fImage.Tag.ToString().Substring(0, fImage.Tag.ToString().IndexOf("_")));
+                int number = int.Parse(photoOfTheDay.Tag.ToString().Substring(0, photoOfTheDay.Tag.ToString().IndexOf("_")));
 
                 while (true)
 
