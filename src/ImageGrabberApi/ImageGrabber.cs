@@ -88,7 +88,7 @@ namespace ImageGrabberAPI
 
                         int httpIndex = path.IndexOf("http://");
 
-                        int formatIndex = path.ToLower().IndexOf(string.Format(".{0}", format));
+                        int formatIndex = path.IndexOf(string.Format(".{0}", format), StringComparison.OrdinalIgnoreCase);
 
                         if (httpIndex >= 0 && formatIndex > httpIndex)
 
@@ -198,7 +198,7 @@ namespace ImageGrabberAPI
 
                     int srcIndex = dwnString.IndexOf("src=", markIndex);
 
-                    int formatIndex = dwnString.ToLower().IndexOf("." + format, markIndex);
+                    int formatIndex = dwnString.IndexOf("." + format, markIndex, StringComparison.OrdinalIgnoreCase);
 
 
 
@@ -296,7 +296,7 @@ namespace ImageGrabberAPI
 
                             {
 
-                                imgPath = link.Substring(link.IndexOf("http://"), link.ToLower().IndexOf(string.Format(".{0}", format)) - link.IndexOf("http://") + 4);
+                                imgPath = link.Substring(link.IndexOf("http://"), link.IndexOf(string.Format(".{0}", format), StringComparison.OrdinalIgnoreCase) - link.IndexOf("http://") + 4);
 
                                 ImageToFind = DownloadImage(imgPath);
 
@@ -366,7 +366,7 @@ namespace ImageGrabberAPI
 
             return path.Substring(path.LastIndexOf("/") + 1,
 
-        path.ToLower().IndexOf("." + format) + format.Length
+        path.IndexOf("." + format, StringComparison.OrdinalIgnoreCase) + format.Length
 
         - path.LastIndexOf("/"));
 
