@@ -68,7 +68,7 @@ namespace ImageGrabberAPI
 
 
 
-                        if (downloadedImage != null && (downloadedImage.Size.Width > 900 && downloadedImage.Height > 900))
+                        if (downloadedImage.Size.Width > 900 && downloadedImage.Height > 900)
 
                         {
 
